@@ -3,7 +3,6 @@ using System.Collections;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections.Generic;
 using System;
-using CodeStage.AntiCheat.Storage;
 
 public class Environment : MonoBehaviour {
 

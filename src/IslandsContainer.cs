@@ -231,6 +231,14 @@ public class IslandsContainer : MonoBehaviour {
 		return false;
 	}
 
+	//a place beside the last island, at a distance between minDist and maxDist, for a ship crossing towards it
+	public bool getLastObstaclePosition(float minDist,float maxDist,bool randomSide,out Vector3 pos,out bool left) {
+		left = randomSide && Random.value < 0.5f;
+		float side = left ? 1f : -1f;
+		pos = getLastIsland().transform.position+side*IslandsArray.getRandom(minDist,maxDist)*Vector3.right;
+		return true;
+	}
+
 
 	public IslandsRow getNextRow() {
 		return nextRow;

@@ -139,7 +139,7 @@ public class Lines : MonoBehaviour
 		if (lines.Count > 0) {
 			currentLine = lines[lines.Count - 1];
 		}
-		if (lines.Count > 2) {
+		if (lines.Count > 1) {
 			prevLine = lines[lines.Count - 2];
 		} else {
 			prevLine = null;

@@ -1,0 +1,5 @@
+public enum ClipType {
+	ADDITIONAL_EFECTS,
+	BONUS,
+	SPLASH
+}

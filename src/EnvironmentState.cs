@@ -1,0 +1,8 @@
+public enum EnvironmentState {
+	PLAYING,
+	TUTORIAL,
+	TUTORIAL_WAIT,
+	WORLD_SWITCH,
+	WORLD_SWITCH_BACK,
+	ENDED
+}

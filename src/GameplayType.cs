@@ -1,0 +1,4 @@
+public enum GameplayType {
+	NORMAL,
+	SPECIAL_WORLD
+}

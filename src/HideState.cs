@@ -1,0 +1,7 @@
+public enum HideState {
+	GOING_DOWN,
+	GOING_UP,
+	HIDDEN,
+	SHOWING,
+	SHOWN
+}

@@ -1,0 +1,5 @@
+public enum LineState {
+	ACTIVE,
+	STICKED,
+	DEAD
+}

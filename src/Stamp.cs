@@ -1,0 +1,5 @@
+using UnityEngine;
+
+//a car's stamp; nothing calls a member of it yet
+public class Stamp : MonoBehaviour {
+}
