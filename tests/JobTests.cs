@@ -6,10 +6,6 @@ using Xunit;
 //one test for each job of the game, through GameEngine started in the game scene
 public class JobTests {
 
-	static bool shown(UIPanel panel) {
-		return panel.gameObject.activeSelf;
-	}
-
 	static float distanceToRoad(Vector3 p, Line road) {
 		Vector3 a = road.trackStart.position, b = road.trackEnd.position;
 		float t = Mathf.Clamp01(Vector3.Dot(p - a, b - a) / Vector3.Dot(b - a, b - a));
@@ -105,7 +101,7 @@ public class JobTests {
 		Assert.Equal(1, p.env.getCurrentPoints());
 		Assert.Equal("1", p.gui.scoreLabel.Text);
 		Assert.Same(target, p.env.islandsContainer.getPrevSticked());
-		Assert.True(shown(target.stickedPanel));
+		Assert.True(Play.shown(target.stickedPanel));
 		Assert.True(p.count<Decoration>() > decorations);
 		Frames.run(1f);
 		Vector3 focus = p.env.getNextIslandCenter();
@@ -156,8 +152,8 @@ public class JobTests {
 		Assert.False(broken.lineModel.gameObject.activeSelf);
 		Assert.Contains(Object.FindObjectsOfType<Rigidbody>(), r => r.name.StartsWith("roadPiece"));
 		Train car = p.env.getCurrentCar();
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
-		Assert.True(shown(p.gui.lostPanel));
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
+		Assert.True(Play.shown(p.gui.lostPanel));
 		Assert.Equal("1", p.gui.bestLabel.Text);
 		Assert.True(car.explode.activeSelf);
 		Transform wheel = car.carModel.toDestroyParts[0];
@@ -196,19 +192,19 @@ public class JobTests {
 	[Fact]
 	public void obstaclesGlowShipsCrossAndTheFirstObstacleStopsTheCar() {
 		Play p = new Play(1);
-		p.playUntil(() => shown(p.gui.obstacleTutorials[0]) || shown(p.gui.obstacleTutorials[1]), 8);
+		p.playUntil(() => Play.shown(p.gui.obstacleTutorials[0]) || Play.shown(p.gui.obstacleTutorials[1]), 8);
 		bool left;
 		Assert.True(p.nextIsland.hasObstacle(out left));
 		SeaObstacle obstacle = p.nextIsland.getObstacle();
-		Assert.True(shown(p.gui.signs[left ? 0 : 1]));
-		Assert.True(shown(p.gui.obstacleTutorials[left ? 0 : 1]));
+		Assert.True(Play.shown(p.gui.signs[left ? 0 : 1]));
+		Assert.True(Play.shown(p.gui.obstacleTutorials[left ? 0 : 1]));
 		Assert.Equal(GameEngine.tutorialLayer, obstacle.gameObject.layer);
 		Transform car = p.env.getCurrentCar().transform;
 		Vector3 stopped = car.position;
 		HashSet<bool> glow = new HashSet<bool>();
 		for (int f = 0; f < 45; f++) {
 			Frames.step(null);
-			glow.Add(shown(obstacle.glowPanel));
+			glow.Add(Play.shown(obstacle.glowPanel));
 		}
 		Assert.Equal(2, glow.Count);
 		Assert.Equal(stopped, car.position);
@@ -219,11 +215,11 @@ public class JobTests {
 		Quaternion rotor = plane.rotor.transform.rotation;
 		//a touch ends the tutorial: the car goes on and the obstacle is passed
 		Assert.True(p.buildRoad());
-		Assert.False(shown(p.gui.obstacleTutorials[left ? 0 : 1]));
+		Assert.False(Play.shown(p.gui.obstacleTutorials[left ? 0 : 1]));
 		Assert.NotEqual(stopped, car.position);
 		Assert.Equal(1, p.env.getPassedObstacles());
 		Assert.True(obstacle.isHidden());
-		Assert.False(shown(p.gui.signs[left ? 0 : 1]));
+		Assert.False(Play.shown(p.gui.signs[left ? 0 : 1]));
 		for (int i = 0; i < ships.Length; i++) {
 			Assert.NotEqual(xs[i], ships[i].transform.position.x);
 		}
@@ -281,7 +277,7 @@ public class JobTests {
 		Line toPortal = p.env.currentLines.getCurrentLine();
 		Assert.True(Vector2.Distance(toPortal.trackEnd.position, portal.portal.transform.position) < toPortal.getRoadWidth());
 		bool blinked = false;
-		p.waitFor(() => (blinked |= shown(p.gui.blinkPanel)) && !p.env.isNormalGameplay(), 10f);
+		p.waitFor(() => (blinked |= Play.shown(p.gui.blinkPanel)) && !p.env.isNormalGameplay(), 10f);
 		Assert.True(blinked);
 		FixedWorld bonus = Object.FindObjectsOfType<FixedWorld>().Single();
 		Assert.Same(SoundEngine.getInstance().musicClips[(int)MusicType.BONUS], SoundEngine.getInstance().musicSource.clip);
@@ -330,34 +326,28 @@ public class JobTests {
 		Assert.NotEqual(pos, car.transform.position);
 	}
 
-	static void lose(Play p) {
-		p.hold(true, 0.3f);
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
-		Assert.True(shown(p.gui.lostPanel));
-	}
-
 	[Fact]
 	public void afterLosingATouchContinuesWithANewCarOrStartsANewRun() {
 		Play p = new Play(1);
 		Assert.True(p.buildRoad());
 		Assert.True(p.buildRoad());
 		Line lastStuck = p.env.currentLines.getCurrentLine();
-		lose(p);
+		p.lose();
 		Train oldCar = p.env.getCurrentCar();
 		Frames.touch(true, 0.1f);
-		Assert.False(shown(p.gui.lostPanel));
+		Assert.False(Play.shown(p.gui.lostPanel));
 		Assert.True(oldCar == null);
 		Assert.Same(lastStuck, p.env.currentLines.getCurrentLine());
 		Assert.Equal(3, p.env.currentLines.getLinesNumber());
 		Assert.True(p.buildRoad());
 		Assert.Equal(3, p.env.getCurrentPoints());
-		lose(p);
+		p.lose();
 		Environment oldRun = p.env;
 		Frames.touch(false, 0.1f);
 		Assert.True(oldRun == null);
 		Assert.NotSame(oldRun, p.env);
 		Assert.Equal(0, p.env.getCurrentPoints());
-		Assert.False(shown(p.gui.lostPanel));
+		Assert.False(Play.shown(p.gui.lostPanel));
 		Assert.True(p.buildRoad());
 	}
 
@@ -373,7 +363,7 @@ public class JobTests {
 		Assert.True(eve == null);
 		Assert.False(ann == null);
 		//a lost run's score is the next run's best balloon
-		lose(p);
+		p.lose();
 		Frames.touch(false, 0.1f);
 		Assert.Contains(Object.FindObjectsOfType<ScoreBallon>(), b => b.label.Text == "Best 3");
 	}
@@ -385,7 +375,7 @@ public class JobTests {
 		Assert.Equal(8, p.env.getLeftScore(out onLeft));
 		Assert.True(onLeft);
 		Assert.Same(p.env.worlds[1], p.env.getNextWorld());
-		lose(p);
+		p.lose();
 		Frames.touch(true, 0.1f);
 		int lefts = 1;
 		for (int i = 0; i < 2; i++) {
@@ -419,7 +409,7 @@ public class JobTests {
 		Assert.True(splashes > 0);
 		Assert.All(pieces, r => Assert.False(r.gameObject.activeSelf));
 		Transform wheel = p.env.getCurrentCar().carModel.toDestroyParts[0];
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
 		bool splashAtWheel = false;
 		for (int f = 0; f < 30; f++) {
 			Frames.step(null);

@@ -76,6 +76,17 @@ public class Play {
 		Assert.True(condition());
 	}
 
+	public static bool shown(UIPanel panel) {
+		return panel.gameObject.activeSelf;
+	}
+
+	//a road released over the sea, then the car runs to its end
+	public void lose() {
+		hold(true, 0.3f);
+		waitFor(() => shown(gui.lostPanel), 10f);
+		Assert.True(shown(gui.lostPanel));
+	}
+
 	public void waitFor(System.Func<bool> condition, float maxSeconds) {
 		for (float t = 0; t < maxSeconds && !condition(); t += Frames.frameTime) {
 			Frames.step(null);

@@ -5,10 +5,6 @@ using Xunit;
 //the rules, branches and error paths that the jobs rest on
 public class RuleTests {
 
-	static bool shown(UIPanel panel) {
-		return panel.gameObject.activeSelf;
-	}
-
 	[Fact]
 	public void roadsTurnFasterInTheSpeedStepsOfTheScore() {
 		Play p = new Play(1);
@@ -41,18 +37,18 @@ public class RuleTests {
 		//a road still held when the car arrives: the run is lost, and continuing removes that road
 		Frames.step(Frames.touchAt(true, TouchPhase.Began));
 		Line held = p.env.currentLines.getCurrentLine();
-		for (int f = 0; f < 300 && !shown(p.gui.lostPanel); f++) {
+		for (int f = 0; f < 300 && !Play.shown(p.gui.lostPanel); f++) {
 			Frames.step(Frames.touchAt(true, TouchPhase.Stationary));
 		}
 		Frames.step(Frames.touchAt(true, TouchPhase.Ended));
-		Assert.True(shown(p.gui.lostPanel));
+		Assert.True(Play.shown(p.gui.lostPanel));
 		Assert.True(held.isActive());
 		Frames.touch(true, 0.1f);
 		Assert.True(held == null);
 		Assert.Equal(2, p.env.currentLines.getLinesNumber());
 		//no road after it: lost again, and continuing keeps the roads
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
-		Assert.True(shown(p.gui.lostPanel));
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
+		Assert.True(Play.shown(p.gui.lostPanel));
 		Frames.touch(true, 0.1f);
 		Assert.Equal(2, p.env.currentLines.getLinesNumber());
 		Assert.True(p.buildRoad());
@@ -181,8 +177,8 @@ public class RuleTests {
 		Line road = p.env.currentLines.getCurrentLine();
 		Assert.False(road.isSticked() || road.isActive());
 		Assert.False(p.nextIsland.isSticked());
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
-		Assert.True(shown(p.gui.lostPanel));
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
+		Assert.True(Play.shown(p.gui.lostPanel));
 	}
 
 	[Fact]
@@ -190,8 +186,7 @@ public class RuleTests {
 		Play p = new Play(1);
 		Assert.Equal(new[] { "Eve 3", "Ann 6" }, p.engine.getScoreNotes().Select(n => n.name + " " + n.score));
 		Assert.True(p.buildRoad());
-		p.hold(true, 0.3f);
-		p.waitFor(() => shown(p.gui.lostPanel), 10f);
+		p.lose();
 		Assert.Equal(new[] { "Best 1", "Eve 3", "Ann 6" }, p.engine.getScoreNotes().Select(n => n.name + " " + n.score));
 		Assert.Equal(BalloonType.BEST, p.engine.getScoreNotes()[0].type);
 	}
