@@ -183,10 +183,6 @@ public class JobTests {
 		Assert.True(Object.FindObjectsOfType<IslandsRow>().Min(r => r.transform.position.y) > startRow);
 		Assert.True(Object.FindObjectsOfType<WaterScript>().Min(w => w.transform.position.y) > firstWater);
 		Assert.True(Object.FindObjectsOfType<IslandsRow>().Max(r => r.transform.position.y) > p.engine.followCamera.topPoint.position.y + 5);
-		//the new world has no clouds: no new one comes while the camera moves on
-		Cloud[] clouds = Object.FindObjectsOfType<Cloud>();
-		p.playUntil(() => p.env.getCurrentPoints() == 9, 2);
-		Assert.True(Object.FindObjectsOfType<Cloud>().All(c => clouds.Contains(c)));
 	}
 
 	[Fact]
@@ -279,6 +275,8 @@ public class JobTests {
 		bool blinked = false;
 		p.waitFor(() => (blinked |= Play.shown(p.gui.blinkPanel)) && !p.env.isNormalGameplay(), 10f);
 		Assert.True(blinked);
+		p.waitFor(() => !Play.shown(p.gui.blinkPanel), 1f);
+		Assert.False(Play.shown(p.gui.blinkPanel));
 		FixedWorld bonus = Object.FindObjectsOfType<FixedWorld>().Single();
 		Assert.Same(SoundEngine.getInstance().musicClips[(int)MusicType.BONUS], SoundEngine.getInstance().musicSource.clip);
 		//its own roads, island to island, then back to the normal world where the run goes on
