@@ -10,7 +10,10 @@ public static class GameScene {
 	//prefabs live under this inactive holder: they get no messages and their clones start active
 	static Transform holder;
 
+	//the phone's screen and the game's scenes
 	public static void register() {
+		Screen.width = 1080;
+		Screen.height = 1920;
 		EngineLoop.RegisterScene(0, buildLoadingScene);
 		EngineLoop.RegisterScene(1, buildGameScene);
 	}

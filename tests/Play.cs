@@ -44,6 +44,7 @@ public class Play {
 			Assert.True(tries < 100, "the game took no touch");
 			Frames.run(0.1f);
 		}
+		Assert.Empty(EngineLoop.exceptions);
 		return env.getCurrentPoints() > points;
 	}
 
@@ -91,6 +92,7 @@ public class Play {
 		for (float t = 0; t < maxSeconds && !condition(); t += Frames.frameTime) {
 			Frames.step(null);
 		}
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	public int count<T>() where T : Object {

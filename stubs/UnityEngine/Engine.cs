@@ -21,7 +21,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 		public float pressure;
@@ -36,8 +35,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width = 1080;
-		public static int height = 1920;
+		public static int width;
+		public static int height;
 	}
 
 	public class Camera : Behaviour
@@ -121,7 +120,6 @@ namespace UnityEngine
 		internal float elapsed, activation;
 
 		public float progress { get; internal set; }
-		public bool isDone { get; internal set; }
 	}
 
 	//the Unity player's part that the stand-in plays: scenes, frames, pauses and touches
@@ -194,7 +192,6 @@ namespace UnityEngine
 					loading.Remove(op);
 					LoadScene(op.sceneIndex);
 					op.progress = 1f;
-					op.isDone = true;
 				}
 			}
 		}

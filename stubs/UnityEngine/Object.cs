@@ -92,16 +92,20 @@ namespace UnityEngine
 			return copy;
 		}
 
-		//public and [SerializeField] fields are copied, references into the cloned hierarchy point at the clones
-		static void copyFields(object source, object target, Dictionary<Object, Object> map)
+		//the fields Unity serializes: public ones and those marked [SerializeField]
+		internal static IEnumerable<FieldInfo> serializedFields(Type type)
 		{
-			for (Type t = source.GetType(); t != typeof(Object); t = t.BaseType) {
+			for (Type t = type; t != typeof(Object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))) {
-						f.SetValue(target, mapValue(f.GetValue(source), map));
-					}
+					if ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))) yield return f;
 				}
 			}
+		}
+
+		//serialized fields are copied, references into the cloned hierarchy point at the clones
+		static void copyFields(object source, object target, Dictionary<Object, Object> map)
+		{
+			foreach (FieldInfo f in serializedFields(source.GetType())) f.SetValue(target, mapValue(f.GetValue(source), map));
 		}
 
 		static object mapValue(object value, Dictionary<Object, Object> map)
@@ -129,14 +133,11 @@ namespace UnityEngine
 		internal bool active = true;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name, params Type[] componentTypes)
+		public GameObject(string name)
 		{
 			this.name = name;
 			EngineLoop.objects.Add(this);
 			attach(typeof(Transform));
-			foreach (Type t in componentTypes) AddComponent(t);
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
@@ -173,14 +174,12 @@ namespace UnityEngine
 		//as Unity's serializer gives a script in a scene: arrays, lists and strings empty, never null
 		static void serializedDefaults(Component c)
 		{
-			for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType) {
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.GetValue(c) != null || !((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField)))) continue;
-					Type ft = f.FieldType;
-					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-					else if (ft == typeof(string)) f.SetValue(c, "");
-					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
-				}
+			foreach (FieldInfo f in serializedFields(c.GetType())) {
+				Type ft = f.FieldType;
+				if (f.GetValue(c) != null) continue;
+				if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (ft == typeof(string)) f.SetValue(c, "");
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
 			}
 		}
 

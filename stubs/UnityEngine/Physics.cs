@@ -36,14 +36,13 @@ namespace UnityEngine
 		public bool useGravity = true;
 		public float drag;
 		public float angularDrag = 0.05f;
-		public float mass = 1f;
 
-		//a force acts over one fixed step of Unity's physics (0.02 s)
-		public void AddForce(Vector3 force) { velocity += force * (0.02f / mass); }
+		//a force acts on the mass of 1 over one fixed step of Unity's physics (0.02 s)
+		public void AddForce(Vector3 force) { velocity += force * 0.02f; }
 
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 
-		public void AddTorque(Vector3 torque) { angularVelocity += torque * (0.02f / mass); }
+		public void AddTorque(Vector3 torque) { angularVelocity += torque * 0.02f; }
 	}
 
 	public class Collision

@@ -1,11 +1,10 @@
 // Stand-in of the Unity engine (the host; not rebuilt): Transform, with a true parent-child matrix
 // (a child of an object scaled (1, len, 1) lands where Unity puts it).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Vector3 localPos;
 		Quaternion localRot = Quaternion.identity;
@@ -16,7 +15,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-		public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
 		//setting the parent keeps the world position, rotation and scale
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
@@ -66,14 +64,6 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return parentT is null ? localScl : Vector3.Scale(parentT.lossyScale, localScl); } }
 
-		public Vector3 up { get { return rotation * Vector3.up; } }
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
 		public void Rotate(float xAngle, float yAngle, float zAngle) { localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -82,8 +72,6 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-
-		public Vector3 TransformPoint(Vector3 point) { return localToWorld.MultiplyPoint(point); }
 
 		public Vector3 InverseTransformPoint(Vector3 point) { return localToWorld.inverse.MultiplyPoint(point); }
 	}
