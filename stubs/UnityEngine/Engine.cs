@@ -141,10 +141,15 @@ namespace UnityEngine
 		//closes the open scene (its objects destroyed) and builds the one at that index
 		public static void LoadScene(int index)
 		{
+			closeScene();
+			scenes[index]();
+		}
+
+		static void closeScene()
+		{
 			foreach (GameObject go in objects.ToArray()) destroyNow(go);
 			coroutines.Clear();
 			destroys.Clear();
-			scenes[index]();
 		}
 
 		internal static AsyncOperation loadAsync(int index)
@@ -205,11 +210,9 @@ namespace UnityEngine
 		//a fresh player: no objects, time 0, no touches, every layer colliding
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) destroyNow(go);
+			closeScene();
 			objects.Clear();
 			components.Clear();
-			coroutines.Clear();
-			destroys.Clear();
 			loading.Clear();
 			touches.Clear();
 			exceptions.Clear();
