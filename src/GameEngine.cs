@@ -53,6 +53,8 @@ public class GameEngine : MonoBehaviour {
 	protected void startRun() {
 		followCamera.focus(startCameraPosition, true);
 		lost = false;
+		guiController.scoreLabel.Text = "0";
+		guiController.coinsLabel.Text = "0";
 		environment = Instantiate(environmentPrefab);
 		environment.init(this, carPrefab.startingWorldIndex);
 		playMusic(environment.getPlayableWorld().levelMusic);
@@ -73,6 +75,7 @@ public class GameEngine : MonoBehaviour {
 				environment.handleHold(left, touch.pressure);
 			} else {
 				environment.handleRelease(left);
+				onCanBeDropped(false);
 			}
 		}
 		environment.handleEnvironment();

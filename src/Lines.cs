@@ -142,7 +142,7 @@ public class Lines : MonoBehaviour
 		if (lines.Count > 1) {
 			prevLine = lines[lines.Count - 2];
 		} else {
-			prevLine = null;
+			prevLine = currentLine;
 		}
 		return currentLine;
 	}

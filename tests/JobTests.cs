@@ -95,6 +95,7 @@ public class JobTests {
 		int decorations = p.count<Decoration>();
 		Vector3 camera = p.engine.followCamera.transform.position;
 		Assert.True(p.buildRoad());
+		Assert.False(p.canDrop);
 		float firstSpeed = p.turnSpeed;
 		Assert.True(p.env.currentLines.getCurrentLine().isSticked());
 		Assert.True(target.isSticked());
@@ -339,12 +340,15 @@ public class JobTests {
 		Assert.Equal(3, p.env.currentLines.getLinesNumber());
 		Assert.True(p.buildRoad());
 		Assert.Equal(3, p.env.getCurrentPoints());
+		p.playUntil(() => p.env.getCurrentCoins() > 0, 10);
 		p.lose();
 		Environment oldRun = p.env;
 		Frames.touch(false, 0.1f);
 		Assert.True(oldRun == null);
 		Assert.NotSame(oldRun, p.env);
 		Assert.Equal(0, p.env.getCurrentPoints());
+		Assert.Equal("0", p.gui.scoreLabel.Text);
+		Assert.Equal("0", p.gui.coinsLabel.Text);
 		Assert.False(Play.shown(p.gui.lostPanel));
 		Assert.True(p.buildRoad());
 	}

@@ -52,6 +52,16 @@ public class RuleTests {
 		Frames.touch(true, 0.1f);
 		Assert.Equal(2, p.env.currentLines.getLinesNumber());
 		Assert.True(p.buildRoad());
+		//lost with only the start road: continuing runs the car to its end, lost again, then plays on
+		p = new Play(7);
+		Assert.True(p.hold(true, 0.8f));
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
+		Frames.touch(true, 0.1f);
+		Assert.Equal(1, p.env.currentLines.getLinesNumber());
+		p.waitFor(() => Play.shown(p.gui.lostPanel), 10f);
+		Assert.True(Play.shown(p.gui.lostPanel));
+		Frames.touch(true, 0.1f);
+		Assert.True(p.buildRoad());
 	}
 
 	[Fact]
