@@ -112,7 +112,7 @@ public class DecorationPlacement : MonoBehaviour {
 		initialArr.AddRange(arrs);
 
 		while(initialArr.Count > 0) {
-			int ind = (int)(Random.value*initialArr.Count);
+			int ind = Mathf.Min((int)(Random.value*initialArr.Count), initialArr.Count - 1);
 			if(!ret.Contains(initialArr[ind])) {
 				ret.Add(initialArr[ind]);
 			}
@@ -124,7 +124,7 @@ public class DecorationPlacement : MonoBehaviour {
 
 	protected Decoration getRandomDecoration(Decoration[] arr) {
 		if(arr.Length > 0) {
-			int ind =(int) (Random.value*arr.Length);
+			int ind = Mathf.Min((int) (Random.value*arr.Length), arr.Length - 1);
 			return arr[ind];
 		}
 		return null;

@@ -98,6 +98,7 @@ public class HidingIsland : Island {
 							currentState = HideState.GOING_UP;
 							startPos = movingPart.localPosition;
 							currentDest = normalPosition;
+							setPanelsState(true);
 						}
 					} else {
 						if (shownTimeout > 0){

@@ -131,7 +131,7 @@ public class IslandsArray : MonoBehaviour {
 		toRandom = new List<GameObject>();
 		if (randomized){
 			while (prefabsForRandom.Count > 0){
-				int rand = (int)(Random.value * prefabsForRandom.Count);
+				int rand = Mathf.Min((int)(Random.value * prefabsForRandom.Count), prefabsForRandom.Count - 1);
 				var bPr = prefabsForRandom[rand];
 				toRandom.Add(bPr);
 				prefabsForRandom.RemoveAt(rand);

@@ -20,7 +20,7 @@ public class IslandsSequence : MonoBehaviour {
 			List<IslandsArray> rem = new List<IslandsArray>();
 			rem.AddRange(arrays);
 			while(rem.Count > 0) {
-				int index = (int)(Random.value*rem.Count);
+				int index = Mathf.Min((int)(Random.value*rem.Count), rem.Count - 1);
 				randomized.Add(rem[index]);
 				rem.RemoveAt(index);
 			}

@@ -75,9 +75,12 @@ public class Lines : MonoBehaviour
 		Destroy(line.gameObject);
 
 		if (line.isSticked ()) {
-			GameObject triangle = triangles[triangles.Count - 1];
-			triangles.Remove(triangle);
-			Destroy(triangle);
+			//makeTriangle made three pieces for it
+			for (int i = 0; i < 3; i++) {
+				GameObject triangle = triangles[triangles.Count - 1];
+				triangles.Remove(triangle);
+				Destroy(triangle);
+			}
 		}
 
 		currentLine = lines [lines.Count - 1];
@@ -87,6 +90,13 @@ public class Lines : MonoBehaviour
 	{
 		Line line = getNewLine (pos, len, 0);
 		line.setRotation (180);
+		lines[lines.IndexOf (currentLine)] = line;
+		if (prevLine == currentLine) {
+			prevLine = line;
+		}
+		currentLine.clear ();
+		Destroy (currentLine.gameObject);
+		currentLine = line;
 	}
 
 	public int getLinesNumber ()

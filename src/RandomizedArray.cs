@@ -22,7 +22,7 @@ public class RandomizedArray : MonoBehaviour {
 	protected void initToRandom() {
 		List<Transform> prefabsForRandom = new List<Transform>(prefabs);
 		while (prefabsForRandom.Count > 0) {
-			int rand = (int)(Random.value * prefabsForRandom.Count);
+			int rand = Mathf.Min((int)(Random.value * prefabsForRandom.Count), prefabsForRandom.Count - 1);
 			toRandom.Add(prefabsForRandom[rand]);
 			prefabsForRandom.RemoveAt(rand);
 		}

@@ -5,6 +5,7 @@ public class WaterScript : MonoBehaviour
 	protected float animateTime;
 	protected float xFact;
 	public float shiftSpeed = 0.05f;
+	protected float maxShiftSpeed;
 	public GameObject splashPrefab;
 	public Renderer movingRenderer;
 	public Transform modelEnd;
@@ -19,6 +20,7 @@ public class WaterScript : MonoBehaviour
 	{
 		if (!sizeGot) {
 			materialY = movingRenderer.material.mainTextureScale.y;
+			maxShiftSpeed = shiftSpeed;
 			sizeGot = true;
 		}
 		transform.position = pos;
@@ -27,7 +29,7 @@ public class WaterScript : MonoBehaviour
 		size = length;
 		
 		if (shiftSpeed != 0) {
-			shiftSpeed = IslandsArray.getRandom(-shiftSpeed, shiftSpeed);
+			shiftSpeed = IslandsArray.getRandom(-maxShiftSpeed, maxShiftSpeed);
 		}
 
 		movingRenderer.material.mainTextureScale = new Vector2(movingRenderer.material.mainTextureScale.x, length * materialY);

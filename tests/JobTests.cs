@@ -269,7 +269,9 @@ public class JobTests {
 		IslandPortal portal = (IslandPortal)p.nextIsland;
 		Assert.True(portal.hasPortal());
 		int points = p.env.getCurrentPoints();
+		Triangle[] before = Object.FindObjectsOfType<Triangle>();
 		Assert.True(p.buildRoad());
+		Triangle[] joints = Object.FindObjectsOfType<Triangle>().Except(before).ToArray();
 		Assert.True(portal.portal.sprite.gameObject.activeSelf);
 		Line toPortal = p.env.currentLines.getCurrentLine();
 		Assert.True(Vector2.Distance(toPortal.trackEnd.position, portal.portal.transform.position) < toPortal.getRoadWidth());
@@ -283,6 +285,9 @@ public class JobTests {
 		//its own roads, island to island, then back to the normal world where the run goes on
 		p.playUntil(() => bonus == null && p.env.isNormalGameplay(), bonus.islands.Count);
 		Assert.Equal(points + bonus.islands.Count + 1, p.env.getCurrentPoints());
+		//the road to the portal went with its joints, the road to the island stays
+		Assert.True(toPortal == null);
+		Assert.Equal(new[] { 3, 3 }, new[] { joints.Count(t => t == null), joints.Count(t => t != null) });
 		Assert.Same(SoundEngine.getInstance().musicClips[(int)p.env.getPlayableWorld().levelMusic], SoundEngine.getInstance().musicSource.clip);
 	}
 

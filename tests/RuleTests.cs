@@ -98,6 +98,18 @@ public class RuleTests {
 		Frames.run(3f);
 		Assert.True(island.canBeSticked());
 		Assert.Equal(at, island.movingPart.localPosition);
+		//with no hidden timeout it goes straight back up, its hiding parts shown throughout
+		island = Object.Instantiate(prefab).GetComponent<HidingIsland>();
+		island.hideProbability = 1;
+		island.hiddenTimeout = 0;
+		island.init(null, false);
+		bool wentDown = false;
+		for (int f = 0; f < 90; f++) {
+			Frames.step(null);
+			wentDown |= Vector3.Distance(island.movingPart.localPosition, island.hiddenPosition.localPosition) < 0.001f;
+			Assert.True(island.hidingObjects[0].activeSelf && Play.shown(island.hidingPanels[0]));
+		}
+		Assert.True(wentDown);
 	}
 
 	[Fact]
@@ -118,7 +130,7 @@ public class RuleTests {
 	}
 
 	[Fact]
-	public void removingTheLastRoadTakesAStuckRoadsTriangleWithIt() {
+	public void removingTheLastRoadTakesAStuckRoadsTrianglesWithIt() {
 		Play p = new Play(1);
 		Assert.True(p.buildRoad());
 		int triangles = p.count<Triangle>();
@@ -129,7 +141,7 @@ public class RuleTests {
 		Assert.Equal(2, p.env.currentLines.getLinesNumber());
 		p.env.currentLines.removeLastLine();
 		Frames.step(null);
-		Assert.Equal(triangles - 1, p.count<Triangle>());
+		Assert.Equal(triangles - 3, p.count<Triangle>());
 		Assert.Equal(1, p.env.currentLines.getLinesNumber());
 	}
 
