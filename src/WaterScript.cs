@@ -28,7 +28,7 @@ public class WaterScript : MonoBehaviour
 		animateTime = offset;
 		size = length;
 		
-		if (shiftSpeed != 0) {
+		if (maxShiftSpeed != 0) {
 			shiftSpeed = IslandsArray.getRandom(-maxShiftSpeed, maxShiftSpeed);
 		}
 
