@@ -601,8 +601,8 @@ public class Environment : MonoBehaviour {
 		return startWorldIndex;
 	}
 
-	public void handlePaused(bool flag) {
-		if (flag) {
+	public void handlePaused(bool paused) {
+		if (paused) {
 			currentTrain.stop ();
 		} else {
 			currentTrain.start ();

@@ -111,8 +111,8 @@ public class GameEngine : MonoBehaviour {
 		environment.handlePress(left);
 	}
 
-	void OnApplicationPause(bool flag) {
-		environment.handlePaused(flag);
+	void OnApplicationPause(bool paused) {
+		environment.handlePaused(paused);
 	}
 
 	public void onScore(int points) {
@@ -133,8 +133,8 @@ public class GameEngine : MonoBehaviour {
 		guiController.lostPanel.BringIn();
 	}
 
-	public void onCanBeDropped(bool flag) {
-		if (flag) {
+	public void onCanBeDropped(bool canBeDropped) {
+		if (canBeDropped) {
 			guiController.dropPanel.BringIn();
 		} else {
 			guiController.dropPanel.Dismiss();

@@ -70,9 +70,9 @@ public class HidingIsland : Island {
 		currentBalloon.transform.parent = movingPart;
 	}
 	
-	protected void showTopDownSign(bool flag){
+	protected void showTopDownSign(bool show){
 		if (topDownSign != null){
-			if (flag){
+			if (show){
 				topDownSign.show();
 			} else {
 				topDownSign.hide();
@@ -152,9 +152,9 @@ public class HidingIsland : Island {
 		handleMove();
 	}
 
-	protected void setPanelsState(bool flag){
+	protected void setPanelsState(bool shown){
 		for (int i = 0; i < hidingPanels.Length; i++){
-			if (flag){
+			if (shown){
 				hidingPanels[i].BringIn();
 			} else {
 				hidingPanels[i].Dismiss();
@@ -162,7 +162,7 @@ public class HidingIsland : Island {
 		}
 
 		for (int i = 0; i < hidingObjects.Length; i++){
-			if (flag){
+			if (shown){
 				hidingObjects[i].SetActive(true);
 			} else {
 				hidingObjects[i].SetActive(false);

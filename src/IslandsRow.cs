@@ -46,9 +46,9 @@ public class IslandsRow : MonoBehaviour {
 		}
 	}
 
-	public void placeOutside(bool flag,Transform topLeft,Transform bottomRight) {
+	public void placeOutside(bool left,Transform topLeft,Transform bottomRight) {
 		if(getIslandsNumber() == 1) {
-			getIsland(0).placeOutside(flag,flag ? topLeft : bottomRight);
+			getIsland(0).placeOutside(left,left ? topLeft : bottomRight);
 		} else {
 			Island first = getIsland(0).transform.position.x < getIsland(1).transform.position.x ? getIsland(0) : getIsland(1);
 			Island second = (first==getIsland(0) ? getIsland(1) : getIsland(0));

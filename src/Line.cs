@@ -244,8 +244,8 @@ public class Line : MonoBehaviour {
 		}
 	}
 
-	public void setBorderAngle(float and) {
-		borderAngle = and;
+	public void setBorderAngle(float ang) {
+		borderAngle = ang;
 	}
 
 	public void rotate(float ang) {

@@ -241,9 +241,9 @@ public class Lines : MonoBehaviour
 		return line;
 	}
 
-	public void setRemovingLinesActive(bool flag)
+	public void setRemovingLinesActive(bool active)
 	{
-		removingLineActive = flag;
+		removingLineActive = active;
 	}
 
 	protected void checkRemove()

@@ -43,11 +43,11 @@ public class SeaObstacle : MonoBehaviour
 		glowPanel.gameObject.SetActive(true);
 	}
 
-	protected void turnColliders(bool fl)
+	protected void turnColliders(bool enable)
 	{
 		colliders = gameObject.GetComponentsInChildren<Collider> ();
 		for (int i = 0; i < colliders.Length; i++) {
-			colliders[i].enabled = fl;
+			colliders[i].enabled = enable;
 		}
 	}
 

@@ -94,9 +94,9 @@ public class World : BaseWorld
 	protected float removeDelta = 3f;
 	protected bool removingObjectsActive = true;
 
-	public void setRemovingObject(bool flag)
+	public void setRemovingObject(bool active)
 	{
-		removingObjectsActive = flag;
+		removingObjectsActive = active;
 	}
 
 	protected static string obstaclesPool = "Obstacles";
