@@ -235,7 +235,7 @@ public class Environment : MonoBehaviour {
 		currLine.enableRoadModelCollider ();
 		currentTrain.handleDied ();
 		checkHandleDied ();
-		islandsContainer.getPrevSticked ().activateColliderS ();
+		islandsContainer.getPrevSticked ().activateColliders ();
 	}
 
 	protected void checkHandleDied() {
@@ -557,7 +557,7 @@ public class Environment : MonoBehaviour {
 	}
 
 	protected void handleDiedNotSticked(Line currentLine) {
-		islandsContainer.getPrevSticked ().activateColliderS ();
+		islandsContainer.getPrevSticked ().activateColliders ();
 		currentTrain.finalSpeedUp ();
 		currentLine.handleLost ();
 		lineToClear = currentLine;

@@ -9,7 +9,7 @@ using PathologicalGames;
 /// </summary>
 public class Island : MonoBehaviour {
 	protected bool sticked;
-	protected Collider[] colliderso;
+	protected Collider[] colliders;
 	public DecorationPlacement[] decorations;
 	protected string coinsPool = "Coins";
 	public bool hasDefaultDecorations = true;
@@ -54,7 +54,7 @@ public class Island : MonoBehaviour {
 	protected BaseWorld baseWorld;
 
 	public virtual void init(IslandsRow rw, bool hasCoin){
-		colliderso = GetComponentsInChildren<Collider>();
+		colliders = GetComponentsInChildren<Collider>();
 		pathCoins = new List<Coin>();
 		row = rw;
 
@@ -63,8 +63,8 @@ public class Island : MonoBehaviour {
 		}
 
 		cleared = false;
-		for (int i = 0; i < colliderso.Length; i++){
-			colliderso[i].enabled = false;
+		for (int i = 0; i < colliders.Length; i++){
+			colliders[i].enabled = false;
 		}	
 
 		if (hasCoin && canHaveCoin){
@@ -136,11 +136,11 @@ public class Island : MonoBehaviour {
 		float r = deltaDir.magnitude;
 		float delta = IslandsArray.getRandom(minCoinsDel, maxCoinsDel);
 		Transform cPrefab = GameEngine.getInstance().coinPrefab;
-		int num = (int)(r / delta);
-		if (num < 2){
+		int coinsNumber = (int)(r / delta);
+		if (coinsNumber < 2){
 			return;
 		}
-		float realDelta = r / (float)(num);
+		float realDelta = r / coinsNumber;
 		deltaDir.Normalize();
 		deltaDir *= realDelta;
 
@@ -148,9 +148,9 @@ public class Island : MonoBehaviour {
 			pos = pathCoins[pathCoins.Count - 1].transform.position + deltaDir;
 		}
 
-		for (int i = 0 ; i < num; i++){
+		for (int i = 0 ; i < coinsNumber; i++){
 			if (pos.y - startPosition.y > 0.1f){
-				Coin c = spawnCoin(pos, cPrefab);
+				spawnCoin(pos, cPrefab);
 				pos += deltaDir;
 			}
 		}
@@ -246,9 +246,9 @@ public class Island : MonoBehaviour {
 		return false;
 	}
 
-	public void activateColliderS(){
-		for (int i = 0; i < colliderso.Length; i++){
-			colliderso[i].enabled = true;
+	public void activateColliders(){
+		for (int i = 0; i < colliders.Length; i++){
+			colliders[i].enabled = true;
 		}
 	}
 
