@@ -91,8 +91,6 @@ public class IslandsContainer : MonoBehaviour {
 		islandsNumber++;
 		currentGenerator.increaseGenerated();
 
-		Vector3 startWaterPos = firstWaterPosition.position;
-		float waterOffset = 0f;
 		for(int i=0;i<num;i++) {
 			addNextRow();
 		}

@@ -109,7 +109,7 @@ public class World : BaseWorld
 				if (obstacles[0].transform.position.y < bottomRight.position.y - removeDelta) {
 					obstacles[0].clear ();
 					obstacles[0].transform.parent = PathologicalGames.PoolManager.Pools[obstaclesPool].transform;
-					PathologicalGames.PoolManager.Pools["Obstacles"].Despawn(obstacles[0].transform);
+					PathologicalGames.PoolManager.Pools[obstaclesPool].Despawn(obstacles[0].transform);
 					obstacles.RemoveAt (0);
 				}
 			}
@@ -156,7 +156,7 @@ public class World : BaseWorld
 			for (int i=0; i<obstacles.Count; i++) {
 				obstacles[i].clear();
 				obstacles[i].transform.parent = PathologicalGames.PoolManager.Pools[obstaclesPool].transform;
-				PathologicalGames.PoolManager.Pools["Obstacles"].Despawn(obstacles[i].transform);
+				PathologicalGames.PoolManager.Pools[obstaclesPool].Despawn(obstacles[i].transform);
 			}
 		} 
 	}
