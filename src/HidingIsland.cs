@@ -32,9 +32,9 @@ public class HidingIsland : Island {
 	public Decoration topDownSign;
 
 	public override void init(IslandsRow rw, bool hasCoin){
-		bool smallIsland = Random.value < hideProbability;
+		bool hiding = Random.value < hideProbability;
 
-		if (!smallIsland){
+		if (!hiding){
 			canHaveCoin = true;
 		}
 
@@ -53,7 +53,7 @@ public class HidingIsland : Island {
 		}
 		setPanelsState(true);
 
-		if (smallIsland){
+		if (hiding){
 			moving = true;
 			movingPart.localPosition = Vector3.Lerp(startPos, currentDest.localPosition, moveTime);
 			showTopDownSign(true);
